@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using IWshRuntimeLibrary;
+
+namespace selreNia
+{
+	public class egFileShortcut
+	{
+		IWshShortcut m_Shortcut = null;
+		#region Constuctors
+		/// <summary>
+		/// CreateShortcut also opens an existing .lnk; TargetPath is empty if the file does not
+		/// exist.
+		/// </summary>
+		public egFileShortcut(string sPathToShortcut)
+		{
+			WshShellClass WshShell = new WshShellClass();
+			m_Shortcut = (IWshShortcut)WshShell.CreateShortcut(sPathToShortcut);
+		}
+		#endregion
+
+		public string TargetPath { get { return m_Shortcut.TargetPath; } }
+		public static void CreateShortcut(string sSourceFile, string sDestinationPath)
+		{
+			WshShellClass WshShell = new WshShellClass();
+			IWshShortcut x = null;
+			string sShortcut = null;
+
+			// The .lnk check is case-sensitive, so a path ending in ".LNK" is treated as a folder.
+			if (sDestinationPath.EndsWith(".lnk"))
+				sShortcut = sDestinationPath;
+			else
+				sShortcut = Path.GetFullPath(sDestinationPath) + @"\" + Path.GetFileNameWithoutExtension(sSourceFile) + ".lnk";
+			
+			x = (IWshShortcut)WshShell.CreateShortcut(sShortcut);
+			x.TargetPath = sSourceFile;
+			x.Save();
+		}
+	}
+}
