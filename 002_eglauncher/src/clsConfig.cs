@@ -67,6 +67,8 @@ namespace eg_launcher
 
         static private void createDefaultSections()
         {
+            // One empty section, named in the user's language, ready for shortcuts.
+            System.IO.Directory.CreateDirectory(m_Data.PathUserSection + "\\" + frmMain.RM.GetString("NewSection"));
         }
 
         public class clsData

@@ -8,7 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using selreNia.egSystemHotKey;
+using HotKey = selreNia.egSystemHotKey.HotKey;
 
 using System.Resources;
 

@@ -44,8 +44,8 @@ namespace selreNia{
 
 
 		/// <summary>
-		/// Any value other than Small, including Large, requests the large icon.
+		/// Any value other than Small, including Large and MEDIUM, requests the large icon.
 		/// </summary>
-		public enum enIconType:int { Small = 1, Large };
+		public enum enIconType:int { Small = 1, Large, MEDIUM };
 	}
 }
