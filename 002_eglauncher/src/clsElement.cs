@@ -135,9 +135,9 @@ namespace eg_launcher
         // change path on all required references
         Path = sNewPath;
         
-        // also rename the settings files..
+        // also rename the settings files, if the element has one yet..
         string sNewSettingsFile = System.IO.Path.GetDirectoryName(m_settingsFile) + "\\" + sNewCaption + System.IO.Path.GetExtension(m_settingsFile);
-        File.Move(m_settingsFile, sNewSettingsFile);
+        if (File.Exists(m_settingsFile)) File.Move(m_settingsFile, sNewSettingsFile);
         m_settingsFile = sNewSettingsFile;
         return true;
       }

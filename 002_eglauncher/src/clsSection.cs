@@ -160,13 +160,14 @@ namespace eg_launcher
         }
 
         /// <summary>
-        /// Returns false for a null name, which is what a cancelled label edit passes. The
-        /// comparison is culture-aware and exact, so "abc" and "ABC" count as different.
+        /// Returns false for a null name, which is what a cancelled label edit passes, and for an
+        /// empty one. The comparison is culture-aware and exact, so "abc" and "ABC" count as
+        /// different.
         /// </summary>
         private bool VerifyName(string sName, ListView lstView)
         {
             bool bResult = false;
-            if (sName == null) return false;
+            if (sName == null || sName.Length == 0) return false;
 
 
 

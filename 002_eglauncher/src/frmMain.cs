@@ -22,6 +22,8 @@ namespace eg_launcher
     {
         private const int WM_CLOSE = 0x0010;
         private const int WM_HOTKEY = 0x0312;
+        private const int WM_SYSCOMMAND = 0x0112;
+        private const int SC_CLOSE = 0xF060;
 
         private NotifyIcon notifyIcon;
         private IContainer components;
@@ -137,6 +139,15 @@ namespace eg_launcher
                     if ((int)m.LParam == 0) // USER !!!
                         blnUserWmClose               = true;
                     
+                    base.WndProc(ref m);
+                    break;
+
+                case WM_SYSCOMMAND:
+                    // The close button comes as SC_CLOSE before its WM_CLOSE, whose lParam Mono
+                    // does not clear, so this too marks the close as the user's.
+                    if ((int)m.WParam == SC_CLOSE)
+                        blnUserWmClose               = true;
+
                     base.WndProc(ref m);
                     break;
 

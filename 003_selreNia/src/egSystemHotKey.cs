@@ -88,9 +88,9 @@ namespace selreNia
 			if(bShift)   km |= Win32.KeyModifiers.Shift;
 			if(bAlt)     km |= Win32.KeyModifiers.Alt;
 			if(bWindows) km |= Win32.KeyModifiers.Windows;
-			// Ids start at 100 and grow with the count: after registering 100 and 101 and removing
-			// 100, the next id is 101 again and registration fails.
-			intKeyId = 100 + m_KeyId.Count;
+			// Ids start at 100; the first one not held is taken, so no id is held twice.
+			intKeyId = 100;
+			while (m_KeyId.Contains(intKeyId)) intKeyId++;
 			if(Win32.RegisterHotKey(m_hWindow, intKeyId, km, hotKey))
 			{
 				m_KeyId.Add(intKeyId);
