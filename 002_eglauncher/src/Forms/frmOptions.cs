@@ -194,15 +194,21 @@ namespace eg_launcher.Forms
         }
 
         /// <summary>
-        /// Closes the main window, which saves the settings and releases the hotkeys, then starts a
-        /// new launcher with the same command line.
+        /// Closes the main window for real, which saves the settings and releases the hotkeys,
+        /// then starts a new launcher with the same command line.
         /// </summary>
         private static void RestartApp()
         {
             Form main = Application.OpenForms["frmMain"];
-            if (main != null) main.Close();
-            string[] args = Environment.GetCommandLineArgs();
-            Process.Start(Process.GetCurrentProcess().MainModule.FileName, "\"" + string.Join("\" \"", args) + "\"");
+            if (main == null) return;
+            // Runs after frmMain's own Closed handler, so the new launcher finds the hotkeys free.
+            main.Closed += delegate
+            {
+                Process.Start(Process.GetCurrentProcess().MainModule.FileName, "\"" + string.Join("\" \"", Environment.GetCommandLineArgs()) + "\"");
+            };
+            // A close that is not the user's (lParam 1), as eg_app_mgr sends it, so the window
+            // closes instead of hiding.
+            Win32.SendMessage((int)main.Handle, Win32.WM_CLOSE, 1, 1);
         }
 
         #endregion
