@@ -81,8 +81,9 @@ namespace eg_tests
             }
             Assert.True(Directory.Exists(clsConfig.Data.PathUserSection + "/New section(2)"));
 
-            m_Sec.AfterEditSectionName(new LabelEditEventArgs(i, "Games"));
-            m_lstSection.Items[i].Text = "Games";
+            // Mono ends a label edited with Enter with a line break.
+            m_Sec.AfterEditSectionName(new LabelEditEventArgs(i, "Games\n"));
+            Assert.Equal("Games", m_lstSection.Items[i].Text);
             m_Sec.AfterEditSectionName(new LabelEditEventArgs(i, "games"));
             Assert.Contains("games", Directory.GetDirectories(clsConfig.Data.PathUserSection).Select(Path.GetFileName));
             Assert.DoesNotContain("Games", Directory.GetDirectories(clsConfig.Data.PathUserSection).Select(Path.GetFileName));
@@ -132,9 +133,8 @@ namespace eg_tests
             int i = m_lstElement.Items.Cast<ListViewItem>().Single(x => x.Text == "Notepad").Index;
 
             // No settings file yet: the rename still goes through.
-            LabelEditEventArgs ea = new LabelEditEventArgs(i, "Editor");
-            m_Sec.AfterEditElementName(ea);
-            Assert.False(ea.CancelEdit);
+            m_Sec.AfterEditElementName(new LabelEditEventArgs(i, "Editor\n"));
+            Assert.Equal("Editor", m_lstElement.Items[i].Text);
             Assert.EndsWith("Editor.lnk", elem.Path);
 
             elem.inTrayMenu = true;
@@ -142,6 +142,12 @@ namespace eg_tests
             Assert.True(elem.Rename("Writer"));
             Assert.True(File.Exists(Path.GetDirectoryName(elem.Path) + "/Writer.xml"));
             Assert.Contains(elem.Path, clsTrayMenu.m_ElementsPaths.Cast<string>());
+
+            // Its section renamed, the element still saves its settings beside it.
+            m_Sec.AfterEditSectionName(new LabelEditEventArgs(m_Sec.GetCurrentItem(m_lstSection).Index, "Renamed2"));
+            File.Delete(Path.GetDirectoryName(elem.Path) + "/Writer.xml");
+            elem.Save();
+            Assert.True(File.Exists(clsConfig.Data.PathUserSection + "/Renamed2/Writer.xml"));
 
             m_lstElement.Items[i].Selected = true;
             m_Sec.DeleteElement();

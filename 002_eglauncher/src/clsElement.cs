@@ -108,6 +108,8 @@ namespace eg_launcher
           clsTrayMenu.RenameElement(m_path, value);
           clsSysHotKey.RenameElement(m_path, value);
           m_path = value;
+          // The settings file moves with its folder when the section is renamed; Rename renames it.
+          m_settingsFile = System.IO.Path.GetDirectoryName(value) + "\\" + System.IO.Path.GetFileName(m_settingsFile);
         }
       }
     }

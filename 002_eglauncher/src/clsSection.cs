@@ -227,12 +227,33 @@ namespace eg_launcher
             }
         }
 
+        /// <summary>
+        /// The edited label without the line break that Mono's label edit box leaves at its end
+        /// when Enter ends the edit.
+        /// </summary>
+        private static string LabelText(LabelEditEventArgs e)
+        {
+            return e.Label == null ? null : e.Label.TrimEnd('\r', '\n');
+        }
+
+        /// <summary>
+        /// A label that had to be trimmed is shown by hand, and the list's own copy is cancelled.
+        /// </summary>
+        private static void ShowLabel(ListViewItem item, LabelEditEventArgs e, string sLabel)
+        {
+            if (sLabel == e.Label) return;
+            item.Text = sLabel;
+            e.CancelEdit = true;
+        }
+
         public void AfterEditElementName(LabelEditEventArgs ea)
         {
-            if (VerifyName(ea.Label, m_lstElement))
+            string sLabel = LabelText(ea);
+            if (VerifyName(sLabel, m_lstElement))
             {
                 clsElement elem = (clsElement)m_lstElement.Items[ea.Item].Tag;
-                if (!elem.Rename(ea.Label)) ea.CancelEdit = true;
+                if (!elem.Rename(sLabel)) ea.CancelEdit = true;
+                else ShowLabel(m_lstElement.Items[ea.Item], ea, sLabel);
             }
             else
             {
@@ -244,10 +265,11 @@ namespace eg_launcher
 
         public void AfterEditSectionName(LabelEditEventArgs e)
         {
-            if (VerifyName(e.Label, m_lstSection))
+            string sLabel = LabelText(e);
+            if (VerifyName(sLabel, m_lstSection))
             {
                 ListViewItem item = m_lstSection.Items[e.Item];
-                string sNewPath = Path.GetDirectoryName(item.Tag.ToString()) + "\\" + e.Label;
+                string sNewPath = Path.GetDirectoryName(item.Tag.ToString()) + "\\" + sLabel;
                 string sOldPath = item.Tag.ToString();
                 // A case-only rename such as "Games" to "games" goes through a temporary "_" name,
                 // because the two paths differ only in case.
@@ -259,6 +281,7 @@ namespace eg_launcher
                 else
                     Directory.Move(sOldPath, sNewPath);
                 item.Tag = sNewPath;
+                ShowLabel(item, e, sLabel);
 
                 clsElement elem;
                 string sElemNewPath;
