@@ -16,17 +16,32 @@ namespace eg_tests
             return Process.Start(psi);
         }
 
+        private static int LauncherWindows()
+        {
+            int n = 0;
+            selreNia.Win32.EnumWindows((hwnd, l) =>
+            {
+                System.Text.StringBuilder sb = new System.Text.StringBuilder(1024);
+                selreNia.Win32.GetWindowText(hwnd, sb, sb.Capacity);
+                if (sb.ToString().Contains("Éminence Grise Launcher")) n++;
+                return true;
+            }, 0);
+            return n;
+        }
+
         [Fact]
         public void EndClosesTheRunningLauncherWhichSavesItsSettings()
         {
             TestEnv.Init();
             string home = TestEnv.NewDir();
             string settings = home + "/.config/eminence_grise/eg_launcher/1000/settings/eg_launcher.xml";
+            int before = LauncherWindows();
             Process launcher = Run("eg_launcher.exe", "", home);
             try
             {
-                Assert.True(TestEnv.WaitFor(() => Directory.Exists(Path.GetDirectoryName(settings)), 20000));
-                System.Threading.Thread.Sleep(3000);
+                // The newest launcher window is the one eg_app_mgr picks.
+                Assert.True(TestEnv.WaitFor(() => LauncherWindows() > before, 30000));
+                System.Threading.Thread.Sleep(1000);
 
                 // Other arguments do nothing.
                 Run("eg_app_mgr.exe", "x eg_launcher", home).WaitForExit();

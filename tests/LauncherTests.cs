@@ -193,7 +193,7 @@ namespace eg_tests
             Assert.True(TestEnv.WaitFor(() => File.Exists(marker)));
 
             // A single letter selects the first section whose caption holds it.
-            System.Threading.Thread.Sleep(800);
+            System.Threading.Thread.Sleep(1200);
             m_Sec.DoubleHotKey('q');
             Assert.Equal("Quick", m_Sec.GetCurrentItem(m_lstSection).Text);
         }

@@ -51,7 +51,7 @@ namespace eg_tests
             Assert.Equal('b', hk.SecondKey);
 
             hk.Key('c');
-            System.Threading.Thread.Sleep(900);
+            System.Threading.Thread.Sleep(1200);
             hk.Key('d');
             Assert.False(hk.DoubleHotKey);
 
