@@ -215,19 +215,19 @@ namespace eg_tests
         [Fact]
         public void HotKeyIdsAreNotReusedWhileHeld()
         {
-            using (Form f = new Form())
-            {
-                egSystemHotKey hk = new egSystemHotKey(f.Handle);
-                int a = hk.Register(Keys.F7, true, true, false, false);
-                int b = hk.Register(Keys.F8, true, true, false, false);
-                hk.UnregisterHotKey(a);
-                int c = hk.Register(Keys.F9, true, true, false, false);
-                Assert.True(a > 0 && b > 0 && c > 0);
-                Assert.NotEqual(b, c);
-                // A combination already held is refused.
-                Assert.Equal(-1, hk.Register(Keys.F8, true, true, false, false));
-                hk.UnregisterHotKeys();
-            }
+            string markerAlpha, markerBeta;
+            clsElement alpha = NewSectionWithElement("Ids", "Alpha", out markerAlpha);
+            m_Sec.CreateNewElement(TestEnv.Target(TestEnv.NewDir(), "Beta", out markerBeta));
+            clsElement beta = (clsElement)m_lstElement.Items.Cast<ListViewItem>().Single(i => i.Text == "Beta").Tag;
+            alpha.SystemHotKey = new egSystemHotKey.HotKey(Keys.D, true, true, false, false);
+            beta.SystemHotKey = new egSystemHotKey.HotKey(Keys.F, true, true, false, false);
+            // Properties confirmed again: the first key is released and registered once more.
+            alpha.SystemHotKey = new egSystemHotKey.HotKey(alpha.SystemHotKey);
+
+            System.Diagnostics.Process.Start("xdotool", "key ctrl+alt+f").WaitForExit();
+            Assert.True(TestEnv.WaitFor(() => File.Exists(markerBeta)));
+            System.Diagnostics.Process.Start("xdotool", "key ctrl+alt+d").WaitForExit();
+            Assert.True(TestEnv.WaitFor(() => File.Exists(markerAlpha)));
         }
 
         [Fact]
