@@ -192,8 +192,11 @@ namespace eg_tests
             m_Sec.DoubleHotKey('z');
             Assert.True(TestEnv.WaitFor(() => File.Exists(marker)));
 
-            // A single letter selects the first section whose caption holds it.
+            // A single letter in the section list selects the first section whose caption holds it.
             System.Threading.Thread.Sleep(1200);
+            m_Launcher.Show();
+            Select(m_lstSection, "New section");
+            m_lstSection.Focus();
             m_Sec.DoubleHotKey('q');
             Assert.Equal("Quick", m_Sec.GetCurrentItem(m_lstSection).Text);
         }

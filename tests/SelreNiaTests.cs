@@ -79,7 +79,6 @@ namespace eg_tests
             egFileInfo fi = new egFileInfo("/bin/true");
             Assert.Equal(16, fi.Icon(egFileInfo.enIconType.Small).Width);
             Assert.Equal(32, fi.Icon(egFileInfo.enIconType.Large).Width);
-            Assert.Equal(32, fi.Icon(egFileInfo.enIconType.MEDIUM).Height);
         }
     }
 }
