@@ -755,6 +755,9 @@ namespace eg_launcher
             clsConfig.Save();
             clsSysHotKey.Stop();
             clsTrayMenu.Save();
+            // Under Mono, a tray icon still shown when the form is disposed can hang the process at
+            // exit while a tray hosts it, so it is hidden first.
+            notifyIcon.Visible = false;
         }
 
         private void cmdDelete_Click(object sender, EventArgs e)
