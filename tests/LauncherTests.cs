@@ -148,6 +148,10 @@ namespace eg_tests
             File.Delete(Path.GetDirectoryName(elem.Path) + "/Writer.xml");
             elem.Save();
             Assert.True(File.Exists(clsConfig.Data.PathUserSection + "/Renamed2/Writer.xml"));
+            // A section added and named meanwhile leaves the shown elements in their own folder.
+            m_Sec.AddSection();
+            m_Sec.AfterEditSectionName(new LabelEditEventArgs(m_lstSection.Items.Count - 1, "Renamed3"));
+            Assert.True(File.Exists(elem.Path));
 
             m_lstElement.Items[i].Selected = true;
             m_Sec.DeleteElement();
@@ -277,6 +281,7 @@ namespace eg_tests
             }
             Assert.Equal(0.6, m_Launcher.Opacity, 2);
             Assert.Contains("<Key>L</Key>", File.ReadAllText(clsConfig.Data.PathSettings + "/eg_launcher.xml"));
+            Assert.Equal(Keys.L, clsSysHotKey.EgLauncherHotKey.Key);
             // The new combination is held now, the old one free again.
             using (Form other = new Form())
             {

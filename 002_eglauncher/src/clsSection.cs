@@ -286,11 +286,12 @@ namespace eg_launcher
                 clsElement elem;
                 string sElemNewPath;
                 int i;
-                // The element paths of the shown section are rebased onto the new folder so later
-                // actions find their files.
+                // The shown elements are rebased onto the new folder so later actions find their
+                // files, but only those that were in the renamed folder.
                 for (i = 0; i < m_lstElement.Items.Count; i++)
                 {
                     elem = (clsElement) m_lstElement.Items[i].Tag;
+                    if (Path.GetDirectoryName(elem.Path) != Path.GetFullPath(sOldPath)) continue;
                     sElemNewPath = sNewPath + "\\" + Path.GetFileName(elem.Path);
                     elem.Path = sElemNewPath;
                 }

@@ -46,6 +46,7 @@ namespace eg_launcher
                 {
                     m_hk.UnregisterHotKey(m_egLauncherKeyId);
                     m_egLauncherKeyId = m_hk.Register(value);
+                    m_egLauncherHotKey = value;
                 }
             }
         }

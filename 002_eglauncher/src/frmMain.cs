@@ -874,14 +874,17 @@ namespace eg_launcher
         {
             eg_launcher.Forms.frmElementProperties  f = new eg_launcher.Forms.frmElementProperties();
             f.Element                               = objSec.GetCurrentElement();
-            // The dialog is modal and owned by this form.
+            // The dialog is modal and owned by this form; a closed modal dialog is not disposed
+            // on its own.
             f.ShowDialog(this);
+            f.Dispose();
         }
 
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
             eg_launcher.Forms.frmAbout              f = new eg_launcher.Forms.frmAbout();
             f.ShowDialog(this);
+            f.Dispose();
         }
 
         private void contextTray_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
