@@ -27,6 +27,9 @@ namespace eg_tests
             Assert.Equal("|Łódź||", re.ExtractFromFiles(new[] { dir + "/a.txt", dir + "/b.txt" }, "^City: (.*)$", "$1", "|"));
             Assert.Equal("Files Counter: 2, Results Counter: 1", re.ExtractInfo);
             Assert.ThrowsAny<IOException>(() => re.ExtractFromFiles(new[] { dir + "/missing.txt" }, "x", "x", "|"));
+            // A file another program holds open for reading only is still read.
+            using (new FileStream(dir + "/a.txt", FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal("Łódź", re.ExtractFromFile(dir + "/a.txt", "^City: (.*)$", "$1"));
         }
 
         [Fact]

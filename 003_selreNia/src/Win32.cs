@@ -46,7 +46,7 @@ namespace selreNia
 		public struct SHFILEINFO
 		{
 			public IntPtr hIcon;
-			public IntPtr iIcon;
+			public int iIcon;
 			public uint dwAttributes;
 			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
 			public string szDisplayName;
@@ -59,6 +59,9 @@ namespace selreNia
 
 		[DllImport("shell32.dll", EntryPoint = "SHGetFileInfo")]
 		public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+
+		[DllImport("user32.dll", EntryPoint = "DestroyIcon")]
+		public static extern bool DestroyIcon(IntPtr hIcon);
 
 		#endregion
 

@@ -15,8 +15,8 @@ namespace selreNia{
 
 		#region Icon
         /// <summary>
-        /// Returns null on any failure; the icon handle comes from the shell and is never
-        /// destroyed, so each call leaks a handle.
+        /// Returns null on any failure; the icon is a copy, and the shell's icon handle is
+        /// destroyed.
         /// </summary>
         public Icon Icon(enIconType IconType)
         {
@@ -32,7 +32,8 @@ namespace selreNia{
                     hIcon = Win32.SHGetFileInfo(m_strFileName, 0, ref shInfo, (uint)Marshal.SizeOf(shInfo), Win32.SHGFI_ICON | Win32.SHGFI_LARGEICON);
                 // Uses shInfo.hIcon, not the return value, which is not the icon handle when
                 // SHGFI_ICON is set.
-                ico = System.Drawing.Icon.FromHandle(shInfo.hIcon);
+                ico = (Icon)System.Drawing.Icon.FromHandle(shInfo.hIcon).Clone();
+                Win32.DestroyIcon(shInfo.hIcon);
 		        return ico;
 	        }
 	        catch (Exception)

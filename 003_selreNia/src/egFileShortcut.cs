@@ -26,8 +26,8 @@ namespace selreNia
 			IWshShortcut x = null;
 			string sShortcut = null;
 
-			// The .lnk check is case-sensitive, so a path ending in ".LNK" is treated as a folder.
-			if (sDestinationPath.EndsWith(".lnk"))
+			// The .lnk check ignores case, so a path ending in ".LNK" is the shortcut itself.
+			if (sDestinationPath.EndsWith(".lnk", StringComparison.OrdinalIgnoreCase))
 				sShortcut = sDestinationPath;
 			else
 				sShortcut = Path.GetFullPath(sDestinationPath) + @"\" + Path.GetFileNameWithoutExtension(sSourceFile) + ".lnk";

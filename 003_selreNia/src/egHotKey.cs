@@ -26,11 +26,12 @@ namespace selreNia
 
 
 		/// <summary>
-		/// Runs on a thread-pool thread, so the counter is not synchronized with Key.
+		/// Runs on a thread-pool thread, so the counter is incremented atomically and a reset in Key
+		/// is not lost.
 		/// </summary>
 		protected void OnTimer(object sender, ElapsedEventArgs e)
 		{
-			m_TimeCounter += 1;
+			System.Threading.Interlocked.Increment(ref m_TimeCounter);
 		}
 	
 		public void Key(char key)

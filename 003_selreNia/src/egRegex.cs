@@ -51,7 +51,7 @@ namespace selreNia
 			StreamReader sr;
 			string res = "";
 
-			fs = new FileStream(sFileName, FileMode.Open); 
+			fs = new FileStream(sFileName, FileMode.Open, FileAccess.Read); 
 			// Files are decoded with code page 1250 whatever their real encoding is.
 			sr = new StreamReader(fs, Encoding.GetEncoding(1250));       
 			strIn = sr.ReadToEnd();

@@ -27,13 +27,14 @@ namespace selreNia
 		/// </summary>
 		public bool Save(string sFileName)
 		{
-			// Any failure yields false, and the exception is lost; the stream is left open if
-			// Serialize throws.
+			// Any failure yields false, and the exception is lost; the stream is closed either way.
 			try
 			{
-				FileStream fs = new FileStream(sFileName, FileMode.Create);
-				m_Serializer.Serialize(fs, m_Object);
-				fs.Close();
+				using (FileStream fs = new FileStream(sFileName, FileMode.Create))
+				{
+					m_Serializer.Serialize(fs, m_Object);
+					fs.Close();
+				}
 				return true;
 			}
 			catch(Exception)
@@ -50,11 +51,13 @@ namespace selreNia
 			{
 				if(File.Exists(sFileName))
 				{
-					FileStream fs = new FileStream(sFileName, FileMode.Open);
-					// Replaces the wrapped object; callers must read SerObject afterwards, as the
-					// instance passed in is not updated.
-					m_Object = m_Serializer.Deserialize(fs);
-					fs.Close();
+					using (FileStream fs = new FileStream(sFileName, FileMode.Open))
+					{
+						// Replaces the wrapped object; callers must read SerObject afterwards, as the
+						// instance passed in is not updated.
+						m_Object = m_Serializer.Deserialize(fs);
+						fs.Close();
+					}
 					return true;
 				}
 				else return false;

@@ -11,7 +11,7 @@
 #define SHGFI_SMALLICON 0x1
 #define PIXEL_FORMAT_32BPP_ARGB 0x26200A
 
-typedef struct { void *hIcon; void *iIcon; uint32_t dwAttributes; char szDisplayName[260]; char szTypeName[80]; } SHFILEINFO;
+typedef struct { void *hIcon; int iIcon; uint32_t dwAttributes; char szDisplayName[260]; char szTypeName[80]; } SHFILEINFO;
 typedef struct { uint32_t version; void *callback; int suppress_thread; int suppress_codecs; } startup_input;
 
 typedef int (*startup_fn)(uintptr_t *, const startup_input *, void *);

@@ -1,13 +1,15 @@
 /*
  * Stand-in for user32.dll over the X server (Xlib), with only the calls selreNia.Win32 makes
- * that a job uses: RegisterHotKey, UnregisterHotKey, EnumWindows, GetWindowText, GetClassName and
- * SendMessage. A hotkey is a key grab on the root window; its press is posted to the registering
- * window as WM_HOTKEY the way Mono's X11 driver takes posted messages (_SWF_PostMessageAtom).
+ * that a job uses: RegisterHotKey, UnregisterHotKey, EnumWindows, GetWindowText, GetClassName,
+ * SendMessage and DestroyIcon. A hotkey is a key grab on the root window; its press is posted to
+ * the registering window as WM_HOTKEY the way Mono's X11 driver takes posted messages
+ * (_SWF_PostMessageAtom).
  */
 #include <X11/Xlib.h>
 #include <X11/Xatom.h>
 #include <X11/Xutil.h>
 #include <X11/keysym.h>
+#include <dlfcn.h>
 #include <pthread.h>
 #include <poll.h>
 #include <string.h>
@@ -226,4 +228,17 @@ int SendMessage(int hwnd, unsigned int msg, int wparam, int lparam)
 	post(d, target, msg, wparam, lparam);
 	XCloseDisplay(d);
 	return 0;
+}
+
+/* The icons come from stubs/shell32 as libgdiplus images, so destroying one disposes the image. */
+int DestroyIcon(void *icon)
+{
+	static int (*dispose)(void *);
+	if (!dispose) {
+		void *gdiplus = dlopen("libgdiplus.so.0", RTLD_NOW);
+		if (!gdiplus) gdiplus = dlopen("libgdiplus.so", RTLD_NOW);
+		if (!gdiplus) return 0;
+		dispose = (int (*)(void *))dlsym(gdiplus, "GdipDisposeImage");
+	}
+	return icon && dispose(icon) == 0;
 }
