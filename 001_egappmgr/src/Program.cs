@@ -26,7 +26,7 @@ namespace eg_app_mgr
                     Win32.EnumWindows(new Win32.CallBack(EnumWindowCallBack), 0);
                     // Stays zero when no title matched, so nothing is sent.
                     if (0 < m_handle) { 
-                        Win32.SendMessage(m_handle, 0x10, 1, 1); // WM_CLOSE
+                        Win32.SendMessage(m_handle, Win32.WM_CLOSE, 1, 1);
                     }
                 }
             }
@@ -34,11 +34,10 @@ namespace eg_app_mgr
 
         private static bool EnumWindowCallBack(int hwnd, int lParam)
         {
-            IntPtr handle = (IntPtr)hwnd;
             StringBuilder sb = new StringBuilder(1024);
             StringBuilder cn = new StringBuilder(256);
             Win32.GetClassName(hwnd, cn, cn.Capacity);
-            Win32.GetWindowText((int)handle, sb, sb.Capacity);
+            Win32.GetWindowText(hwnd, sb, sb.Capacity);
             if (sb.ToString().Contains("Éminence Grise Launcher"))
             {
                 m_handle = hwnd;
