@@ -92,17 +92,17 @@ namespace selreNia
 
 
 		[DllImport("user32.Dll", EntryPoint = "EnumWindows")]
-		public static extern int EnumWindows(CallBack x, int y);
+		public static extern int EnumWindows(CallBack lpEnumFunc, int lParam);
 
 		/// <summary>
 		/// nMaxCount must not exceed the StringBuilder capacity, or the native call can write past
 		/// it.
 		/// </summary>
 		[DllImport("User32.Dll", EntryPoint = "GetWindowText")]
-		public static extern void GetWindowText(int h, System.Text.StringBuilder s, int nMaxCount);
+		public static extern void GetWindowText(int hWnd, System.Text.StringBuilder lpString, int nMaxCount);
 
 		[DllImport("User32.Dll", EntryPoint = "GetClassName")]
-		public static extern void GetClassName(int h, System.Text.StringBuilder s, int nMaxCount);
+		public static extern void GetClassName(int hWnd, System.Text.StringBuilder lpClassName, int nMaxCount);
 
 		#endregion
 

@@ -23,7 +23,7 @@ namespace selreNia
 		public static void CreateShortcut(string sSourceFile, string sDestinationPath)
 		{
 			WshShellClass WshShell = new WshShellClass();
-			IWshShortcut x = null;
+			IWshShortcut shortcut = null;
 			string sShortcut = null;
 
 			// The .lnk check ignores case, so a path ending in ".LNK" is the shortcut itself.
@@ -32,9 +32,9 @@ namespace selreNia
 			else
 				sShortcut = Path.GetFullPath(sDestinationPath) + @"\" + Path.GetFileNameWithoutExtension(sSourceFile) + ".lnk";
 			
-			x = (IWshShortcut)WshShell.CreateShortcut(sShortcut);
-			x.TargetPath = sSourceFile;
-			x.Save();
+			shortcut = (IWshShortcut)WshShell.CreateShortcut(sShortcut);
+			shortcut.TargetPath = sSourceFile;
+			shortcut.Save();
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace selreNia
 		/// no match leave empty slots: "|a||" for two files.
 		/// </summary>
 		public string ExtractFromFiles(string[] sFileName, string sPattern, string sRepPattern, string sResSep) {
-			int i, iFilesCounter = 0, iResultsCounter = 0; string k = sResSep;
+			int i, iFilesCounter = 0, iResultsCounter = 0; string sResult = sResSep;
 			m_ExtractInfo = "";
 			for (i = 0; i <= sFileName.GetUpperBound(0); i++)
 			{
@@ -35,11 +35,11 @@ namespace selreNia
 				{
 					iResultsCounter ++;
 				}
-				k  = k + sRes + sResSep;
+				sResult = sResult + sRes + sResSep;
 			}
 			// ExtractInfo reports only the last call.
 			m_ExtractInfo = string.Format("Files Counter: {0}, Results Counter: {1}", iFilesCounter, iResultsCounter);
-			return k;
+			return sResult;
 		}
 
 		public string ExtractFromFile(string sFileName, string sPattern, string sRepPattern)
