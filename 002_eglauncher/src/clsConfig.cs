@@ -47,7 +47,7 @@ namespace eg_launcher
             string path = m_Data.PathEg;
             if (!System.IO.Directory.Exists(path))
             {
-                System.IO.DirectoryInfo dir = System.IO.Directory.CreateDirectory(path);
+                System.IO.Directory.CreateDirectory(path);
             }
 
             path = m_Data.PathEgLauncher;

@@ -169,7 +169,7 @@ namespace eg_launcher
         egSystemHotKey.HotKey newHotKey = value;
         // Compared by reference, so assigning the instance already held does nothing, even if its
         // fields were edited in place.
-        if ((object)m_settings.m_sysHotKey != (object)newHotKey) { 
+        if (m_settings.m_sysHotKey != newHotKey) { 
           // the new hotkey key has to be applicable
           if (newHotKey.Key != System.Windows.Forms.Keys.None && (newHotKey.Alt || newHotKey.Ctrl || newHotKey.Shift)) {
             // remove old

@@ -192,7 +192,7 @@ namespace eg_launcher
 
             // The folder is created before the list item is added, so the item always points at an
             // existing folder.
-            string strPath = clsConfig.Data.PathUserSection + "\\" + sName; DirectoryInfo dir = Directory.CreateDirectory(strPath);
+            string strPath = clsConfig.Data.PathUserSection + "\\" + sName; Directory.CreateDirectory(strPath);
             ListViewItem item = m_lstSection.Items.Add(sName, 2);
             item.Tag = strPath;
             // The new section opens straight into rename mode, and AfterEditSectionName moves the

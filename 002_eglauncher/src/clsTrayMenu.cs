@@ -25,11 +25,10 @@ namespace eg_launcher {
 		public static event ElementEvent RemoveElementEvent;
 	
 		public static void AddElement(clsElement e) {
-			ArrayList list = m_ElementsPaths;
-			// The list must be sorted for BinarySearch to give a valid index. list is the same
-			// instance as m_ElementsPaths, so this reorders the stored paths as well.
-			list.Sort();
-			int idx = list.BinarySearch(e.Path);
+			// The list must be sorted for BinarySearch to give a valid index, so this reorders the
+			// stored paths as well.
+			m_ElementsPaths.Sort();
+			int idx = m_ElementsPaths.BinarySearch(e.Path);
 			if (idx < 0)
 			{
 				// Paths already present are skipped, so listeners only hear of new entries.
@@ -42,9 +41,8 @@ namespace eg_launcher {
 		
 		public static void RenameElement(string sOldPath, string sNewPath) {
 			
-			ArrayList list = m_ElementsPaths;
-			list.Sort();
-			int idx = list.BinarySearch(sOldPath);
+			m_ElementsPaths.Sort();
+			int idx = m_ElementsPaths.BinarySearch(sOldPath);
 			if (idx >= 0)
 			{
 				 // Update the path

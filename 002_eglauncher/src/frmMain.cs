@@ -104,23 +104,19 @@ namespace eg_launcher
 
         private void TrayMenu_AddElement(clsElement e)
         {
-            ToolStripMenuItem                       g = new ToolStripMenuItem();
-            g.Text                                  = e.Caption;
+            ToolStripMenuItem                       item = new ToolStripMenuItem();
+            item.Text                               = e.Caption;
             // The path doubles as the item key, so TrayMenu_RemoveElement can find the item by
             // e.Path.
-            g.Name                                  = e.Path; // this.Name never changes
-            g.Tag                                   = e;
+            item.Name                               = e.Path; // this.Name never changes
+            item.Tag                                = e;
             // Inserting at index 0 keeps shortcuts above the separator and the Exit item.
-            contextTray.Items.Insert(0, g);
+            contextTray.Items.Insert(0, item);
         }
 
         private void TrayMenu_RemoveElement(clsElement e)
         {
-            ToolStripMenuItem                       g = new ToolStripMenuItem();
-            g.Text                                  = e.Caption;
-            g.Tag                                   = e;
             // The lookup depends on e.Path matching the Name that was set in TrayMenu_AddElement.
-            int                                     h = contextTray.Items.IndexOfKey(e.Path);
             contextTray.Items.Remove(contextTray.Items[e.Path]);
         }
 

@@ -23,13 +23,12 @@ namespace selreNia{
 	        try
 	        {
 		        Icon ico;
-		        IntPtr hIcon = IntPtr.Zero;
 		        Win32.SHFILEINFO shInfo = new Win32.SHFILEINFO();
 		        
                 if(IconType == enIconType.Small)
-                    hIcon = Win32.SHGetFileInfo(m_strFileName, 0, ref shInfo, (uint)Marshal.SizeOf(shInfo), Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
+                    Win32.SHGetFileInfo(m_strFileName, 0, ref shInfo, (uint)Marshal.SizeOf(shInfo), Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
 		        else
-                    hIcon = Win32.SHGetFileInfo(m_strFileName, 0, ref shInfo, (uint)Marshal.SizeOf(shInfo), Win32.SHGFI_ICON | Win32.SHGFI_LARGEICON);
+                    Win32.SHGetFileInfo(m_strFileName, 0, ref shInfo, (uint)Marshal.SizeOf(shInfo), Win32.SHGFI_ICON | Win32.SHGFI_LARGEICON);
                 // Uses shInfo.hIcon, not the return value, which is not the icon handle when
                 // SHGFI_ICON is set.
                 ico = (Icon)System.Drawing.Icon.FromHandle(shInfo.hIcon).Clone();
