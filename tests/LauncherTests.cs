@@ -12,8 +12,8 @@ using Xunit;
 namespace eg_tests
 {
     /// <summary>
-    /// The launcher's jobs, through its own classes as frmMain joins them: one launcher is started
-    /// for the run, and clsSection works on its real list views.
+    /// What the launcher does, through its own classes as frmMain joins them: one launcher is
+    /// started for the run, and clsSection works on its real list views.
     /// </summary>
     public class LauncherTests
     {

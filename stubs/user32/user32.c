@@ -1,6 +1,6 @@
 /*
- * Stand-in for user32.dll over the X server (Xlib), with only the calls selreNia.Win32 makes
- * that a job uses: RegisterHotKey, UnregisterHotKey, EnumWindows, GetWindowText, GetClassName,
+ * Stand-in for user32.dll over the X server (Xlib), with only the calls of selreNia.Win32 that
+ * the programs make: RegisterHotKey, UnregisterHotKey, EnumWindows, GetWindowText, GetClassName,
  * SendMessage and DestroyIcon. A hotkey is a key grab on the root window; its press is posted to
  * the registering window as WM_HOTKEY the way Mono's X11 driver takes posted messages
  * (_SWF_PostMessageAtom).
