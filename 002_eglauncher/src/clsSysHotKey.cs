@@ -128,7 +128,8 @@ namespace eg_launcher
                 iKeyId = m_hk.Register(e.SystemHotKey);
                 if (iKeyId > 0)
                 {
-                    // The id array grows, never shrinks, so the returned id can be used directly as an index.
+                    // The id array grows, never shrinks, so the returned id can be used directly as an
+                    // index.
                     if (iKeyId >= m_ElementsKeyIds.Length) Array.Resize(ref m_ElementsKeyIds, iKeyId + 1);
                     m_ElementsKeyIds[iKeyId] = e.Path;
                     m_ElementsPaths.Add(e.Path);
