@@ -162,6 +162,7 @@ int UnregisterHotKey(long hwnd, int id)
 
 typedef int (*enum_proc)(int hwnd, int lparam);
 
+/* Top of the stacking order first, as on Windows: XQueryTree lists the bottom first. */
 int EnumWindows(enum_proc callback, int lparam)
 {
 	Display *d = XOpenDisplay(NULL);
@@ -170,8 +171,8 @@ int EnumWindows(enum_proc callback, int lparam)
 	if (!d) return 0;
 	XQueryTree(d, DefaultRootWindow(d), &root, &parent, &children, &n);
 	XCloseDisplay(d);
-	for (unsigned int i = 0; i < n; i++)
-		if (!callback((int)children[i], lparam)) break;
+	for (unsigned int i = n; i > 0; i--)
+		if (!callback((int)children[i - 1], lparam)) break;
 	if (children) XFree(children);
 	return 1;
 }
